@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DestroyAfter : MonoBehaviour {
+	
+	public float afterTime = 2;
+	// Use this for initialization
+	void Start () {
+		Destroy(gameObject, afterTime);
+	}
+	
+}
