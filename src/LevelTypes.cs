@@ -1,0 +1,9 @@
+// Each scene by its build index
+public enum LevelTypes {
+	SelectMission,
+	Farm,
+	Village,
+	Town,
+	City,
+	Capital
+}
