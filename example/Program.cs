@@ -63,7 +63,7 @@ public static class Program {
 		cam.transform.localPosition = new Vector3(0, 0, -20);
 		cam.AddComponent<Camera>();
 		CameraController c = cam.AddComponent<CameraController>();
-		c.wepons = new Weapon[] { NewWeapon("Laser", 20, 1, 0.4f, 50), NewWeapon("Rocket", 35, 2, 1.2f, 60), NewWeapon("Bomb", 50, 3, 2.5f, 100) };
+		c.wepons = new Weapon[] { NewWeapon("Laser", 20, 1, 0.4f, 50), NewWeapon("Rocket", 30, 2, 1.2f, 60), NewWeapon("Bomb", 50, 3, 2.5f, 100) };
 		c.brifing = new string[] { "Greetings, my General.", "Destroy this city." };
 		c.brifingBack = Tex("brifingBack");
 		c.bossFoto = Tex("bossFoto");

@@ -45,12 +45,12 @@ public class GameTests {
 		Weapons();
 		Assert.True(Shown("100&") && Shown("*[20&] Laser"));
 		Do("key Alpha2");
-		Assert.True(Shown("*[35&] Rocket"));
+		Assert.True(Shown("*[30&] Rocket"));
 		Do("click 357 90", "key Alpha5");
 		Assert.True(Shown("*[50&] Bomb"));
-		game.currency = 30;
+		game.currency = 25;
 		Do("wait 0.1");
-		Assert.True(Shown("[20&] Laser @71.5,90") && Shown("[35&] Rocket @214.5,90 (greyed)"));
+		Assert.True(Shown("[20&] Laser @71.5,90") && Shown("[30&] Rocket @214.5,90 (greyed)"));
 	}
 
 	[Fact]
