@@ -295,7 +295,7 @@ public class CameraController : MonoBehaviour {
 			
 			GUI.enabled = currency >= wepon.cost;
 			
-			if ( GUI.Toggle(rect, wepon == weaponCurrent , wepon.cost + "&", GUI.skin.GetStyle(wepon.name)))
+			if ( GUI.Toggle(rect, wepon == weaponCurrent , wepon.cost + "&", GUI.skin.GetStyle(wepon.name)) && wepon != weaponCurrent)
 			{
 				SoundMaster.PlayUISound(Defaults.instance.soundActivateWeapon);
 				weaponCurrent = wepon;

@@ -44,6 +44,9 @@ public class GameTests {
 	public void WeaponsAreChosenByToggleOrKey() {
 		Weapons();
 		Assert.True(Shown("100&") && Shown("*[20&] Laser"));
+		AudioSource.heard.Clear();
+		Do("wait 0.1", "click 214 90", "click 214 90");
+		Assert.Single(AudioSource.heard, "activate");
 		Do("key Alpha2");
 		Assert.True(Shown("*[30&] Rocket"));
 		Do("click 357 90", "key Alpha5");
