@@ -38,7 +38,7 @@ public class CameraController : MonoBehaviour {
 	//resualt strings
 	static float waitVictoryScore = 5;
 	static string textEsc = "What do you wish, my General?";
-	static string looseText = "We failed in this mission, my General :(";
+	static string loseText = "We failed in this mission, my General :(";
 	static string easyText = "Well i'm sure you can kill more humans if you try harder.";
 	static string normalText = "Good job! Only few miserable humans survived. Next time kill them all.";
 	static string hardText = "Such a great success! Like this city never exist. The Queen will be happy.";
@@ -118,7 +118,7 @@ public class CameraController : MonoBehaviour {
 			{
 				if (onGUI == GUIDrawBrifing) ButtonUpdateBrifing();
 				else 
-				if (onGUI == GUIDrawWapons &&  isControllFree && !isShowHelp) TryAttack();
+				if (onGUI == GUIDrawWeapons &&  isControllFree && !isShowHelp) TryAttack();
 				
 				isShowHelp= false;
 			}
@@ -285,20 +285,20 @@ public class CameraController : MonoBehaviour {
 		
 		attackArea.renderer.enabled = isShowCursor && !Input.GetButton("Rotate");
 	}
-	void GUIDrawWapons() {
+	void GUIDrawWeapons() {
 		
 		Rect rectCurrency = new Rect(Screen.width - 270, 20, 260, 137);
 		GUI.Label(rectCurrency, currency + "&" , GUI.skin.GetStyle("FundsLabel"));
 		
 		Rect rect = new Rect(0, 0, buttonSize.x, buttonSize.y);
-		foreach (Weapon wepon in wepons){
+		foreach (Weapon weapon in wepons){
 			
-			GUI.enabled = currency >= wepon.cost;
+			GUI.enabled = currency >= weapon.cost;
 			
-			if ( GUI.Toggle(rect, wepon == weaponCurrent , wepon.cost + "&", GUI.skin.GetStyle(wepon.name)) && wepon != weaponCurrent)
+			if ( GUI.Toggle(rect, weapon == weaponCurrent , weapon.cost + "&", GUI.skin.GetStyle(weapon.name)) && weapon != weaponCurrent)
 			{
 				SoundMaster.PlayUISound(Defaults.instance.soundActivateWeapon);
-				weaponCurrent = wepon;
+				weaponCurrent = weapon;
 			}
 			
 			rect.x += rect.width;
@@ -398,7 +398,7 @@ public class CameraController : MonoBehaviour {
 		}
 	}
 	void ButtonShowWeapons(){
-		onGUI = GUIDrawWapons;
+		onGUI = GUIDrawWeapons;
 		
 		StartCoroutine("UpdateAttackArea");
 	}
@@ -458,7 +458,7 @@ public class CameraController : MonoBehaviour {
 			StartCoroutine(SetSkullWhiteAfter(delta, 0));
 			return easyText;
 		} else 
-			if  (currency <= 0) return looseText; 
+			if  (currency <= 0) return loseText; 
 			else  return textEsc;
 	}
 	
