@@ -47,8 +47,8 @@ public class Block : MonoBehaviour {
 					block = Instantiate(Defaults.instance.buildFrame, myTransform.position, myTransform.rotation) as Transform;
 					block.GetComponent<MeshFilter>().mesh = mesh;
 					block.renderer.material = mat;
-					BoxCollider coladerBlock = block.gameObject.AddComponent<BoxCollider>();
-						coladerBlock.size *= 0.6f;
+					BoxCollider colliderBlock = block.gameObject.AddComponent<BoxCollider>();
+						colliderBlock.size *= 0.6f;
 					block.gameObject.AddComponent<RemoveRigidbody>();
 				}
 			} else
@@ -58,8 +58,8 @@ public class Block : MonoBehaviour {
 					block = Instantiate(Defaults.instance.buildFrame, myTransform.position, myTransform.rotation) as Transform;
 					block.GetComponent<MeshFilter>().mesh = mesh;
 					block.renderer.material = mat;
-					BoxCollider coladerBlock = block.gameObject.AddComponent<BoxCollider>();
-						coladerBlock.size *= 0.6f;
+					BoxCollider colliderBlock = block.gameObject.AddComponent<BoxCollider>();
+						colliderBlock.size *= 0.6f;
 					block.rigidbody.AddExplosionForce(power, pos, radius);
 					block.gameObject.AddComponent<RemoveRigidbody>();
 				}
@@ -70,7 +70,7 @@ public class Block : MonoBehaviour {
 			if (destroyEffect) Instantiate(destroyEffect, transform.position, destroyEffect.rotation);
 			
 			if (explosionPower > 0)
-				StartCoroutine(Exploide());
+				StartCoroutine(Explode());
 			else
 				Destroy(gameObject);
 		}
@@ -79,7 +79,7 @@ public class Block : MonoBehaviour {
 		InputDamage(damage ,0, default(Vector3), 0);
 	}	
 	
-	IEnumerator Exploide(){
+	IEnumerator Explode(){
 		yield return new WaitForSeconds(explosionAfter);
 		
 		Explosion.AddExplosion(transform.position - Vector3.up * 0.7f, explosionRadius, explosionPower);
