@@ -27,9 +27,9 @@ public class Defaults : MonoBehaviour {
 	
 	
 	
-	static public volatile Defaults instance = CreateSigleton();
+	static public volatile Defaults instance = CreateSingleton();
 	
-	static Defaults CreateSigleton(){
+	static Defaults CreateSingleton(){
 		print("Load Defaults");
 		return Resources.Load("Defaults", typeof(Defaults)) as Defaults;
 	}	
